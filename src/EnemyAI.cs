@@ -1,0 +1,66 @@
+/*
+ * Steers an object toward a target while dodging obstacles, and moves it forward at 10 units per
+ * second on every physics step. Two forward rays, offset 3 units to each side and 10 units long,
+ * set isThereAnyThing and turn the object. While that flag is set, it stops turning toward the
+ * target. Side rays cast from 3 units behind clear the flag again, and the Debug rays show only in
+ * the editor view.
+ */
+using UnityEngine;
+
+public class EnemyAI : MonoBehaviour
+{
+    int range;
+    float speed;
+    bool isThereAnyThing;
+    public GameObject target;
+    float rotationSpeed;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        range = 10;
+        speed = 10f;
+        rotationSpeed = 15;
+    }
+
+    void FixedUpdate()
+    {
+        if (!isThereAnyThing)
+        {
+            Quaternion rot = Quaternion.LookRotation(target.transform.position - transform.position);
+            // Using Time.deltaTime as the blend covers a small fraction of the remaining angle
+            // each step, so the turn eases in.
+            transform.rotation = Quaternion.Slerp(transform.rotation, rot, Time.deltaTime);
+        }
+
+        transform.Translate(Vector3.forward * Time.deltaTime * speed);
+
+        Transform Right, Left;
+        Right = transform;
+        Left = transform;
+
+        if (Physics.Raycast(Right.position + transform.right * 3, transform.forward, range))
+        {
+            isThereAnyThing = true;
+            // Positive yaw about world up at 15 degrees per second; when both forward rays hit,
+            // the object turns twice as fast.
+            transform.Rotate(Vector3.up * Time.deltaTime * rotationSpeed);
+        }
+        if (Physics.Raycast(Left.position - transform.right * 3, transform.forward, range))
+        {
+            isThereAnyThing = true;
+            transform.Rotate(Vector3.up * Time.deltaTime * rotationSpeed);
+        }
+        // A hit beside the object on either side clears the flag, so homing resumes on the next
+        // step.
+        if (Physics.Raycast(transform.position - transform.forward * 3, transform.right, 10))
+        { isThereAnyThing = false; }
+        if (Physics.Raycast(transform.position - transform.forward * 3, -transform.right, 10))
+        { isThereAnyThing = false; }
+
+        Debug.DrawRay(transform.position + transform.right * 3, transform.forward * range, Color.red);
+        Debug.DrawRay(transform.position - transform.right * 3, transform.forward * range, Color.red);
+        Debug.DrawRay(transform.position - transform.forward * 3, - transform.right * range, Color.yellow);
+        Debug.DrawRay(transform.position - transform.forward * 3, transform.right * range, Color.yellow);
+    }
+}
