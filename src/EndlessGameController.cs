@@ -54,7 +54,7 @@ public class EndlessGameController : MonoBehaviour
     float slowDownAmount = 5.0f/100.0f;
 
 
-    EndlessIngameMenuController endlessIngameMenuController;
+    IngameMenuController endlessIngameMenuController;
 
     int enemiesEscapedCount;
 
@@ -99,7 +99,7 @@ public class EndlessGameController : MonoBehaviour
 
         waypoint = GameObject.Find("WayPoint");
 
-        endlessIngameMenuController = FindObjectOfType<EndlessIngameMenuController>();
+        endlessIngameMenuController = FindObjectOfType<IngameMenuController>();
         vehicleTouchCanvas = GameObject.Find("Vehicle Touch Canvas");
         dialogBoxController = FindObjectOfType<DialogBoxController>();
         CommentTextField = GameObject.Find("Comment Text Field").GetComponent<Text>();

@@ -76,7 +76,7 @@ namespace UnityEngine
         public void SetIKPositionWeight(AvatarIKGoal goal, float w) { }
         public void SetIKRotationWeight(AvatarIKGoal goal, float w) { }
         public void SetLookAtPosition(Vector3 p) => lookAtPosition = p;
-        public void SetLookAtWeight(float w) { }
+        public void SetLookAtWeight(float w, float body = 0f, float head = 1f, float eyes = 0f, float clamp = 0.5f) { }
     }
 
     public enum ParticleSystemSimulationSpace { Local, World }

@@ -93,7 +93,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent r in type.GetCustomAttributes<RequireComponent>(true))
+            foreach (RequireComponentAttribute r in type.GetCustomAttributes<RequireComponentAttribute>(true))
                 if (GetComponent(r.m_Type) == null) AddComponent(r.m_Type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
@@ -159,7 +159,7 @@ namespace UnityEngine
 
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component, IEnumerable<Transform>
     {
         Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -229,7 +229,8 @@ namespace UnityEngine
             }
             return t;
         }
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+        public IEnumerator<Transform> GetEnumerator() => children.ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class RectTransform : Transform
@@ -286,7 +287,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (EngineType(t) || f.IsPublic || f.IsDefined(typeof(SerializeField)))
+                    if (EngineType(t) || f.IsPublic || f.IsDefined(typeof(SerializeFieldAttribute)))
                         if (!f.IsNotSerialized) f.SetValue(to, Map(f.GetValue(from), map));
         }
 

@@ -15,7 +15,7 @@ namespace UnityEngine
         /// <summary>Called once a frame: loading reaches 0.9 in three frames, then the scene is switched in.</summary>
         internal void Advance()
         {
-            if (progress < 0.9f) { progress = Mathf.Min(0.9f, progress + 0.3f); return; }
+            if (progress < 0.9f) { progress = System.Math.Min(0.9f, progress + 0.3f); return; }
             HostLoop.loads.Remove(this);
             progress = 1f;
             isDone = true;

@@ -1,0 +1,24 @@
+/*
+ * Plays button sounds. Awake registers this instance on GameManager as soundEffectController;
+ * PlayButtonSoundEffect plays the chosen clip on the object's AudioSource.
+ */
+using UnityEngine;
+
+[RequireComponent(typeof(AudioSource))]
+public class SoundEffectController : MonoBehaviour
+{
+    public AudioClip[] buttonClips;
+    private AudioSource audioSource;
+
+    void Awake()
+    {
+        audioSource = GetComponent<AudioSource>();
+        GameManager.Instance.soundEffectController = this;
+    }
+
+    public void PlayButtonSoundEffect(int index)
+    {
+        audioSource.clip = buttonClips[index];
+        audioSource.Play();
+    }
+}
