@@ -1,0 +1,32 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>Starts a scene of the example host from clean saved data, as the game starts.</summary>
+static class Play
+{
+    static bool registered;
+
+    public static void Start(string scene, params (string key, int value)[] saved)
+    {
+        if (!registered) { Scenes.RegisterAll(); registered = true; }
+        GameObject old = GameObject.Find("GameManager");
+        if (old) { Object.Destroy(old); HostLoop.Step(); }
+        PlayerPrefs.path = Path.GetTempFileName();
+        PlayerPrefs.DeleteAll();
+        foreach (var (key, value) in saved) PlayerPrefs.SetInt(key, value);
+        Time.timeScale = 1f;
+        AudioListener.pause = false;
+        HostLoop.Errors.Clear();
+        HostLoop.Start(scene);
+        HostLoop.Step();
+    }
+
+    public static string Scene => HostLoop.activeScene.name;
+
+    public static GameObject Obj(string name) => GameObject.Find(name);
+
+    public static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
+
+    public static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+}
