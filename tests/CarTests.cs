@@ -1,0 +1,90 @@
+using System.Linq;
+using EVP;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class CarTests
+{
+    [Fact]
+    public void PlayerCarSpendsPackagesOnDamageAndExplodesOnTheLast()
+    {
+        Play.Start("Level 01", ("healthPackageCount", 2));
+        GameManager.Instance.gameType = "Mission"; // set by the main menu's mission button
+        var health = Play.Find<PlayerCarHealthController>();
+        health.Damage(60);
+        Assert.Equal(40f, GameManager.Instance.hudController.inboxHealthCountSlider.value);
+        health.Damage(60);
+        Assert.Equal(1, GameManager.Instance.healthPackageCount);
+        Assert.Equal(100, GameManager.Instance.currentHealth);
+        Assert.Equal("1", Play.Text("HealthBoxCountText"));
+
+        health.Damage(100);
+        Assert.Equal(0, GameManager.Instance.healthPackageCount);
+        Assert.True(health.GetComponent<VehicleController>().paused);
+        Assert.True(health.transform.Find("Fire").GetComponent<ParticleSystem>().isPlaying);
+        Assert.True(Play.Obj("Gunner Ragdoll").activeSelf);
+        health.Damage(100);
+        Assert.Equal(0, GameManager.Instance.healthPackageCount);
+        Assert.Empty(HostLoop.Errors);
+    }
+
+    [Fact]
+    public void EndlessLosesWhenThePlayerStaysOffTheRoad()
+    {
+        Play.Start("Endless");
+        GameManager.Instance.player.transform.position = new Vector3(10f, 0f, 30f);
+        HostLoop.Frames(2);
+        Assert.True(GameManager.Instance.playerOutOffRoad);
+        HostLoop.Frames(60 * 6);
+        Assert.True(GameManager.Instance.gameLose);
+        Assert.Equal(9, GameManager.Instance.gameLoseIndex);
+    }
+
+    [Fact]
+    public void EndlessLosesWhenThePlayerCarRollsOver()
+    {
+        Play.Start("Endless");
+        GameManager.Instance.player.transform.rotation = Quaternion.Euler(0f, 0f, 180f);
+        HostLoop.Frames(2);
+        Assert.True(GameManager.Instance.upsideDown);
+        Assert.Equal(6, GameManager.Instance.gameLoseIndex);
+    }
+
+    [Fact]
+    public void EnemyCarExplodesOnceAndIsCountedOnTheHud()
+    {
+        Play.Start("Endless");
+        HostLoop.Frames(3);
+        GameObject enemy = GameObject.FindGameObjectsWithTag("Enemy Vehicle").First();
+        var health = enemy.GetComponent<EnemyCarHealthController>();
+        health.Damage(60);
+        Assert.Equal(40f, enemy.transform.Find("Floating Healthbar Canvas/Slider").GetComponent<Slider>().value);
+        health.Damage(60);
+        health.Damage(60);
+        Assert.Equal("Exploded", enemy.tag);
+        Assert.True(enemy.GetComponent<EnemyCarAiController>().exploded);
+        Assert.True(enemy.transform.Find("Audio Sources/Explosion").GetComponent<AudioSource>().isPlaying);
+        Assert.Equal(1, GameManager.Instance.enemyVehicleExplodedCount);
+        Assert.Equal(9, GameManager.Instance.remaindedEnemyVehicle);
+        Assert.Equal("1", Play.Text("EnemyVehicleExplodedCountText"));
+        Assert.Empty(HostLoop.Errors);
+    }
+
+    [Fact]
+    public void DestroyingAWaveLetsTheNextSectionBringANewOne()
+    {
+        Play.Start("Endless");
+        HostLoop.Frames(3);
+        foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy Vehicle"))
+            enemy.GetComponent<EnemyCarHealthController>().Damage(100);
+        HostLoop.Step();
+        Assert.Equal(0, GameManager.Instance.onRoadEnemyDestroyedCount);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy Vehicle"));
+
+        GameManager.Instance.player.transform.position = new Vector3(0f, 0f, 250f);
+        HostLoop.Frames(3);
+        Assert.Equal(3, GameObject.FindGameObjectsWithTag("Enemy Vehicle").Length);
+        Assert.Equal(7, GameManager.Instance.remaindedEnemyVehicle);
+    }
+}
