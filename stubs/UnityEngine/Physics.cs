@@ -13,6 +13,7 @@ namespace UnityEngine
         public Vector3 size => extents * 2f;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
+        internal bool Inside(Vector3 p) => p.x > min.x && p.x < max.x && p.y > min.y && p.y < max.y && p.z > min.z && p.z < max.z;
         public bool Intersects(Bounds b) =>
             min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
 
@@ -230,7 +231,8 @@ namespace UnityEngine
         internal static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int mask = DefaultRaycastLayers)
         {
             var hits = new List<RaycastHit>();
-            foreach (Collider c in Enabled(mask))
+            // As in the engine, a collider that the ray starts inside is not hit.
+            foreach (Collider c in Enabled(mask).Where(c => !c.bounds.Inside(ray.origin)))
                 if (c.bounds.IntersectRay(ray.origin, ray.direction, out float d, out Vector3 n) && d <= maxDistance)
                     hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = n });
             return hits.OrderBy(h => h.distance).ToArray();

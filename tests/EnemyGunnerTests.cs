@@ -1,0 +1,27 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class EnemyGunnerTests
+{
+    [Fact]
+    public void EnemyGunShootsThePlayerAndTheKilledGunnerScoresOnce()
+    {
+        Play.Start("Endless");
+        HostLoop.Frames(3);
+        var gunner = Play.Find<EnemyMachineGunnerController>();
+        HostLoop.Frames(60);
+        Assert.True(GameManager.Instance.currentHealth < GameManager.Instance.eachPackageHealthCount);
+        Assert.Contains(Play.Find<PoolManager>().bulletImpactList, i => i.activeSelf);
+
+        gunner.Health(60);
+        gunner.Health(60);
+        gunner.Health(60);
+        Assert.True(gunner.death);
+        Assert.False(gunner.body.enabled);
+        Assert.Null(gunner.rogdoll.transform.parent);
+        HostLoop.Frames(30);
+        Assert.Equal(200, GameManager.Instance.score);
+        Assert.Empty(HostLoop.Errors);
+    }
+}
