@@ -8,7 +8,8 @@ namespace UnityEngine
 
     public class CanvasGroup : Component
     {
-        public float alpha = 1f;
+        float _alpha = 1f;
+        public float alpha { get => _alpha; set => _alpha = Mathf.Clamp01(value); }
         public bool blocksRaycasts = true, interactable = true;
     }
 }
