@@ -1,0 +1,43 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class PeopleTests
+{
+    [Fact]
+    public void GunPostShootsTheSoldierIntoACorpseThatKeepsHisOutfit()
+    {
+        Play.Start("Level 01");
+        GameObject soldier = Play.Obj("Enemy Soldier");
+        soldier.GetComponent<EnemyStyleController>().MetalHat = true;
+        Scenes.Run("Gun Post.ShootButtonDown");
+        HostLoop.Frames(12);
+        int shots = (int)Play.Obj("Bullet Magazine Slider").GetComponent<Slider>().value;
+        var health = soldier.GetComponent<MachineGunEnemyHealthController>();
+        Assert.InRange(shots, 1, 3);
+        Assert.Equal(100 - 25 * shots, health.currentHealth);
+        HostLoop.Frames(60);
+        Assert.True(health.death);
+        Assert.False(soldier.activeSelf);
+        GameObject corpse = GameObject.FindGameObjectWithTag("Enemy");
+        Assert.StartsWith("Soldier Corpse", corpse.name);
+        Assert.True(corpse.GetComponent<DeathStyleManager>().metalHat.enabled);
+        Assert.Equal(soldier.transform.position, corpse.transform.position);
+        Assert.Empty(HostLoop.Errors);
+    }
+
+    [Fact]
+    public void VillagerWalksHisRouteAndLeavesACorpseOnce()
+    {
+        Play.Start("Level 01");
+        GameObject villager = Play.Obj("Villager");
+        Assert.True(villager.GetComponent<Animator>().GetBool("Walk Usual"));
+        HostLoop.Frames(60);
+        Assert.True(villager.transform.position.z > 4f);
+        villager.GetComponent<NonePlayerAnimationManager>().Death();
+        HostLoop.Step();
+        Assert.False(Play.Obj("Villager"));
+        Assert.Single(Object.FindObjectsOfType(typeof(DeathStyleManager)));
+    }
+}
