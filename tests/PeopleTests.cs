@@ -40,4 +40,15 @@ public class PeopleTests
         Assert.False(Play.Obj("Villager"));
         Assert.Single(Object.FindObjectsOfType(typeof(DeathStyleManager)));
     }
+
+    [Fact]
+    public void RunnerHeadsForThePlayer()
+    {
+        Play.Start("Level 01");
+        Transform runner = Play.Obj("Enemy Runner").transform;
+        float Bearing() => Vector3.Angle(runner.forward, GameManager.Instance.player.transform.position - runner.position);
+        float before = Bearing();
+        HostLoop.Frames(60);
+        Assert.True(Bearing() < before - 10f);
+    }
 }
