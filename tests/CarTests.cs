@@ -87,4 +87,26 @@ public class CarTests
         Assert.Equal(3, GameObject.FindGameObjectsWithTag("Enemy Vehicle").Length);
         Assert.Equal(7, GameManager.Instance.remaindedEnemyVehicle);
     }
+
+    [Fact]
+    public void MissionLosesAfterDrivingTheWrongWay()
+    {
+        Play.Start("Level 01");
+        GameManager.Instance.player.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        HostLoop.Step();
+        Assert.Equal("Wrong Way", Play.Text("Comment Text Field"));
+        HostLoop.Frames(60 * 4);
+        Assert.True(GameManager.Instance.gameLose);
+        Assert.Equal(1, GameManager.Instance.gameLoseIndex);
+    }
+
+    [Fact]
+    public void FarEnemyChasesAndTheEscaperTracksTheRoad()
+    {
+        Play.Start("Endless");
+        HostLoop.Frames(3);
+        Assert.True(Play.Find<EnemyCarAiChaseController>().GetComponent<EnemyCarAiController>().chase);
+        Assert.NotNull(Play.Find<EnemyCarAiEscapeController>().FindClosestEnemy(0f, 500f));
+        Assert.Empty(HostLoop.Errors);
+    }
 }

@@ -25,4 +25,17 @@ public class GunTests
         Assert.True(enemy.transform.Find("Floating Healthbar Canvas").GetComponent<Canvas>().enabled);
         Assert.Empty(HostLoop.Errors);
     }
+
+    [Fact]
+    public void LeftJoystickDrivesAndTheDetectorSeesTheRoadAhead()
+    {
+        Play.Start("Endless");
+        Play.Find<LeftJoystick>().direction = new Vector3(-0.5f, 1f, 0f);
+        Play.Obj("WayPoint").transform.position += new Vector3(5f, 0f, 0f);
+        HostLoop.Step();
+        var drive = Play.Find<VehicleMobileInput>();
+        Assert.Equal(-0.5f, drive.Horizontal);
+        Assert.Equal(1f, drive.Vertical);
+        Assert.Equal("Front", Debug.log.Last());
+    }
 }
