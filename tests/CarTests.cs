@@ -109,4 +109,18 @@ public class CarTests
         Assert.NotNull(Play.Find<EnemyCarAiEscapeController>().FindClosestEnemy(0f, 500f));
         Assert.Empty(HostLoop.Errors);
     }
+
+    [Fact]
+    public void CrashingIntoAWreckSpendsAPackageAndLoses()
+    {
+        Play.Start("Endless");
+        HostLoop.Frames(3);
+        GameObject enemy = GameObject.FindGameObjectsWithTag("Enemy Vehicle").First();
+        enemy.GetComponent<EnemyCarHealthController>().Damage(100);
+        GameManager.Instance.player.transform.position = enemy.transform.position + new Vector3(0f, 0f, -3f);
+        HostLoop.Frames(2);
+        Assert.Equal(9, GameManager.Instance.healthPackageCount);
+        Assert.True(GameManager.Instance.accidentWithEnemy);
+        Assert.Equal(7, GameManager.Instance.gameLoseIndex);
+    }
 }
