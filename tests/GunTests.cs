@@ -38,4 +38,41 @@ public class GunTests
         Assert.Equal(1f, drive.Vertical);
         Assert.Equal("Front", Debug.log.Last());
     }
+
+    static GameObject AimAtEnemy()
+    {
+        GameObject enemy = GameObject.FindGameObjectsWithTag("Enemy Vehicle").OrderBy(e => e.transform.position.x).Last();
+        Vector3 view = Camera.main.WorldToViewportPoint(enemy.transform.position);
+        Play.Obj("Crosshair").transform.localPosition = new Vector3((view.x - 0.5f) * Screen.width, (view.y - 0.5f) * Screen.height, 0f);
+        return enemy;
+    }
+
+    [Fact]
+    public void GunnersMachineGunHitsTheEnemyAndDropsWhenTheCarExplodes()
+    {
+        Play.Start("Level 01", ("healthPackageCount", 1));
+        HostLoop.Frames(3);
+        GameObject enemy = AimAtEnemy();
+        HostLoop.Frames(30);
+        Assert.InRange(enemy.GetComponent<EnemyCarHealthController>().currentHealth, 1, 90);
+
+        Play.Find<PlayerCarHealthController>().Damage(1000);
+        Assert.Null(Play.Find<PlayerMachineGunController>().transform.parent);
+        Assert.Empty(HostLoop.Errors);
+    }
+
+    [Fact]
+    public void ThirdPersonGunSpendsBulletsAndReloadsFromABox()
+    {
+        Play.Start("Level 0", ("bulletPackageCount", 2));
+        GameManager.Instance.eachPackageBulletCount = 3;
+        HostLoop.Frames(3);
+        GameManager.Instance.currentBullet = 3;
+        AimAtEnemy();
+        Scenes.Run("TPS Gun.ShootButtonDown");
+        HostLoop.Frames(60);
+        Assert.Equal(1, GameManager.Instance.bulletPackageCount);
+        Assert.Equal("Bullet Box = 1", Play.Text("Bullet Box Count Text"));
+        Assert.Empty(HostLoop.Errors);
+    }
 }
