@@ -1,5 +1,6 @@
 using System.Linq;
 using EVP;
+using UnityEngine.Audio;
 using UnityEngine;
 using Xunit;
 
@@ -64,6 +65,11 @@ public class SceneryTests
     public void SoundsFollowButtonsDeathsAndThePauseMenu()
     {
         Play.Start("MainMenu");
+        var levels = Play.Find<SoundController>();
+        Assert.Equal(-10f, levels.masterMixer.parameters["MusicVol"]);
+        levels.SoundVolLevel = -20f;
+        levels.SetSfxVolume();
+        Assert.Equal(-20f, levels.masterMixer.parameters["EffectVol"]);
         Scenes.Run("Shop Button.OnSelectShopButton");
         Assert.Equal("ShopMenu", Play.Scene);
         Play.Start("Endless");
