@@ -111,6 +111,7 @@ public class HudMenuController : MonoBehaviour
     {
         Time.timeScale = 1f;
         massageText.enabled = false;
+        AudioListener.pause = false;
         SceneManager.LoadScene("Payment", LoadSceneMode.Single);
     }
 
@@ -118,6 +119,7 @@ public class HudMenuController : MonoBehaviour
     {
         Time.timeScale = 1f;
         massageText.enabled = false;
+        AudioListener.pause = false;
         SceneManager.LoadScene("Menu", LoadSceneMode.Single);
     }
 

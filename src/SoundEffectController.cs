@@ -1,5 +1,6 @@
 /*
- * Plays button sounds. Awake registers this instance on GameManager as soundEffectController;
+ * Plays button sounds. Awake registers this instance on GameManager as soundEffectController and
+ * keeps it across scene loads, so a click that loads a scene is heard in the next one;
  * PlayButtonSoundEffect plays the chosen clip on the object's AudioSource.
  */
 using UnityEngine;
@@ -14,6 +15,7 @@ public class SoundEffectController : MonoBehaviour
     {
         audioSource = GetComponent<AudioSource>();
         GameManager.Instance.soundEffectController = this;
+        DontDestroyOnLoad(gameObject);
     }
 
     public void PlayButtonSoundEffect(int index)

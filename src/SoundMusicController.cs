@@ -1,6 +1,7 @@
 /*
  * Plays the menu and scene music. Awake registers this instance on GameManager as
- * soundMusicController; PlayMusic puts the chosen clip on the object's AudioSource and plays it,
+ * soundMusicController and keeps it across scene loads, so the music plays on into the next
+ * scene until a scene stops it; PlayMusic puts the chosen clip on the object's AudioSource and plays it,
  * looping or once, and StopMusic stops it.
  */
 using UnityEngine;
@@ -15,6 +16,7 @@ public class SoundMusicController : MonoBehaviour
     {
         audioSource = GetComponent<AudioSource>();
         GameManager.Instance.soundMusicController = this;
+        DontDestroyOnLoad(gameObject);
     }
 
     public void PlayMusic(int index, bool loop)

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,8 +11,9 @@ static class Play
     public static void Start(string scene, params (string key, int value)[] saved)
     {
         if (!registered) { Scenes.RegisterAll(); registered = true; }
-        GameObject old = GameObject.Find("GameManager");
-        if (old) { Object.Destroy(old); HostLoop.Step(); }
+        GameObject[] lasting = new[] { "GameManager", "Music", "Sound Effects" }.Select(GameObject.Find).Where(g => g).ToArray();
+        foreach (GameObject old in lasting) Object.Destroy(old);
+        if (lasting.Length > 0) HostLoop.Step();
         PlayerPrefs.path = Path.GetTempFileName();
         PlayerPrefs.DeleteAll();
         foreach (var (key, value) in saved) PlayerPrefs.SetInt(key, value);

@@ -84,6 +84,31 @@ public class SceneryTests
     }
 
     [Fact]
+    public void MusicAndClicksOutliveSceneLoadsAndLeavingAPausedLevelUnmutes()
+    {
+        Play.Start("MainMenu");
+        AudioSource music = Play.Obj("Music").GetComponent<AudioSource>(), click = Play.Obj("Sound Effects").GetComponent<AudioSource>();
+        Scenes.Run("Mission Button.OnSelectMissionModButton");
+        Assert.Equal("Mission", Play.Scene);
+        Assert.Same(click, Play.Obj("Sound Effects").GetComponent<AudioSource>());
+        Assert.True(click.isPlaying && music.isPlaying);
+        Scenes.Run("Return Button.OnSelectReturnButton");
+        Scenes.Run("Garage Button.OnSelectGarageButton");
+        Assert.Same(music, Play.Obj("Music").GetComponent<AudioSource>());
+        Assert.True(music.isPlaying);
+        Scenes.Run("Return Button.OnSelectReturnButton");
+        Scenes.Run("Endless Button.OnSelectScoreModButton");
+        Assert.False(music.isPlaying);
+
+        Play.Start("Level 01");
+        Scenes.Run("Pause Button.PauseMenu");
+        Assert.True(AudioListener.pause);
+        Scenes.Run("Menu Button.MainMenu");
+        Assert.Equal("Menu", Play.Scene);
+        Assert.False(AudioListener.pause);
+    }
+
+    [Fact]
     public void RoadsideParts()
     {
         Play.Start("Endless");
