@@ -1,6 +1,7 @@
 // Example host: does the engine's part. It registers the scene builders, loads the first scene,
-// runs the steps given on the command line and prints the active scene and the texts on screen.
-//   dotnet run --project host -- [Scene] [frames:N | Object.Method[:arg] ...]
+// runs the steps given on the command line and prints the active scene, the texts on screen and
+// the buttons that can be pressed, in brackets. A step that can't be taken is refused and the run goes on.
+//   dotnet run --project host -- [Scene] [frames:N | key:K | background | Object.field:x,y | Object.Method[:arg] ...]
 using System;
 using System.Linq;
 using UnityEngine;
@@ -16,8 +17,9 @@ public static class Program
         Console.WriteLine(Scenes.Screen());
         foreach (string step in args.Skip(first))
         {
-            Scenes.Run(step);
             Console.WriteLine("> " + step);
+            try { Scenes.Run(step); }
+            catch (ArgumentException refused) { Console.WriteLine("refused: " + refused.Message); }
             Console.WriteLine(Scenes.Screen());
             if (HostLoop.quitRequested) break;
         }

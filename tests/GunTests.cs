@@ -10,16 +10,18 @@ public class GunTests
     {
         Play.Start("Endless");
         HostLoop.Frames(3);
-        Transform crosshair = Play.Obj("Crosshair").transform;
-        Play.Find<RightJoystick>().direction = new Vector3(1f, 0f, 0f);
-        HostLoop.Frames(2);
-        Assert.Equal(2f * GameManager.Instance.aimSensitivity, crosshair.localPosition.x, 3);
-        Play.Find<RightJoystick>().direction = Vector3.zero;
-
+        Transform crosshair = Play.Obj("Crosshair").transform, turret = Play.Obj("Turret").transform;
+        Quaternion ahead = turret.rotation;
         GameObject enemy = GameObject.FindGameObjectsWithTag("Enemy Vehicle").OrderBy(e => e.transform.position.x).Last();
         Vector3 view = Camera.main.WorldToViewportPoint(enemy.transform.position);
-        crosshair.localPosition = new Vector3((view.x - 0.5f) * Screen.width, (view.y - 0.5f) * Screen.height, 0f);
+        // Ten frames of the stick move the crosshair onto the enemy.
+        Vector3 push = new Vector3((view.x - 0.5f) * Screen.width, (view.y - 0.5f) * Screen.height, 0f) / (10f * GameManager.Instance.aimSensitivity);
+        Scenes.Run(System.FormattableString.Invariant($"Right Joystick.direction:{push.x},{push.y}"));
+        HostLoop.Frames(9);
+        Scenes.Run("Right Joystick.direction:0,0");
+        Assert.Equal(push.x * 10f * GameManager.Instance.aimSensitivity, crosshair.localPosition.x, 2);
         HostLoop.Frames(30);
+        Assert.NotEqual(ahead, turret.rotation);
         var health = enemy.GetComponent<EnemyCarHealthController>();
         Assert.InRange(health.currentHealth, 1, 90);
         Assert.True(enemy.transform.Find("Floating Healthbar Canvas").GetComponent<Canvas>().enabled);

@@ -10,6 +10,9 @@ public class MenuTests
         Assert.Equal("250", Play.Text("Coin Count Text"));
         AudioSource music = Play.Obj("Music").GetComponent<AudioSource>();
         Assert.True(music.isPlaying && music.loop);
+        var menu = Play.Find<MainMenuController>();
+        Scenes.Run("Share Button.ShareLinkButton");
+        Assert.False((bool)typeof(MainMenuController).GetField("isProcessing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(menu));
 
         Scenes.Run("Endless Button.OnSelectScoreModButton");
         Assert.Equal("Endless", Play.Scene);
@@ -22,6 +25,10 @@ public class MenuTests
     {
         Play.Start("MainMenu");
         Scenes.Run("Mission Button.OnSelectMissionModButton");
+        // A handler that throws is reported and the run goes on.
+        Scenes.Run("Mission Button.OnSelectMissionButton:12");
+        Assert.IsType<System.IndexOutOfRangeException>(Assert.Single(HostLoop.Errors));
+        HostLoop.Errors.Clear();
         Scenes.Run("Mission Button.OnSelectMissionButton:1");
         Scenes.Run("Start Button.OnSelectStartButton");
         Assert.True(Play.Obj("Massage Box 2").activeSelf);
@@ -30,6 +37,7 @@ public class MenuTests
         Scenes.Run("Mission Button.OnSelectMissionButton:0");
         Scenes.Run("Start Button.OnSelectStartButton");
         Assert.Equal("Mission", Play.Scene);
+        Assert.Throws<System.ArgumentException>(() => Scenes.Run("Start Button.OnSelectStartButton"));
         HostLoop.Frames(5);
         Assert.Equal("Level 0", Play.Scene);
         Assert.Empty(HostLoop.Errors);
@@ -78,6 +86,7 @@ public class MenuTests
     public void GarageShowsBalanceErrorWhenCoinsAreShort()
     {
         Play.Start("Garage", ("coinCount", 499));
+        Assert.Throws<System.ArgumentException>(() => Scenes.Run("Previous Button.ChangeVehicle:-1"));
         Scenes.Run("Next Button.ChangeVehicle:1");
         Scenes.Run("Main Button.MainButton");
         Assert.True(Play.Obj("Balance Error Dialoge Box").activeSelf);

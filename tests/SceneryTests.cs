@@ -79,6 +79,7 @@ public class SceneryTests
         HostLoop.Step();
         Assert.True(gunner.rogdoll.GetComponent<AudioSource>().isPlaying);
         Assert.True(Play.Find<PlayerMachineGunnerVocalController>().GetComponent<AudioSource>().isPlaying);
+        Play.Find<IngameMenuController>().DisplayIngameMenu();
         Scenes.Run("Resume Button.OnSelectResumeBotton");
         Assert.True(Play.Obj("Sound Effects").GetComponent<AudioSource>().isPlaying);
     }
@@ -124,8 +125,7 @@ public class SceneryTests
         Assert.True(box.GetComponent<BoxCollider>().enabled && !box.GetComponent<Rigidbody>().isKinematic);
 
         Rigidbody car = GameManager.Instance.player.GetComponent<Rigidbody>();
-        Input.Press("E");
-        HostLoop.Step();
+        Scenes.Run("key:E");
         Assert.Equal(6f, car.velocity.y, 1);
         Assert.Empty(HostLoop.Errors);
     }

@@ -28,6 +28,9 @@ public class SessionTests
     public void EndlessCountsUpTheScoreOfAKill()
     {
         Play.Start("Endless");
+        GameManager.Instance.coinCount = 77;
+        Scenes.Run("background");
+        Assert.Equal(77, PlayerPrefs.GetInt("coinCount"));
         GameManager.Instance.endlessHudController.StartCoroutine("CountUp", 200);
         HostLoop.Frames(20);
         Assert.Equal("200", Play.Text("ScoreText"));
@@ -43,6 +46,10 @@ public class SessionTests
         Assert.True(AudioListener.pause);
         Scenes.Run("Resume Button.Resume");
         Assert.Equal(1f, Time.timeScale);
+        Scenes.Run("Pause Button.PauseMenu");
+        Scenes.Run("Reset Button.ResetLevel");
+        Assert.DoesNotContain("(Reset Button)", Scenes.Screen());
+        Assert.Contains("RemaindedEnemyVehicleText: 15", Scenes.Screen());
 
         Scenes.Run("Skip Button.SkipCutScene1");
         Assert.Equal("Payment", Play.Scene);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop. The example host registers scene builders and steps
 // frames; this class runs Awake/OnEnable/Start/FixedUpdate/Update/LateUpdate/OnGUI/OnDisable/OnDestroy
-// in Unity's order, coroutines, delayed Destroy, scene loads and trigger/collision messages.
+// in Unity's order, coroutines, delayed Destroy, scene loads, trigger/collision messages, and the
+// application focus and pause messages (focus at start; Background sends the app away and back).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,13 +30,35 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
         public static Scene activeScene;
         public static bool quitRequested;
+        /// <summary>True when the last frame ended by loading a scene, whose Start has not run yet.</summary>
+        public static bool sceneLoaded;
 
         public static void RegisterScene(string name, Action build) => scenes.Add((name, build));
         internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
         internal static string SceneName(int index) => index >= 0 && index < scenes.Count ? scenes[index].name : null;
 
         /// <summary>Loads a registered scene at once, as the engine does at start.</summary>
-        public static void Start(string sceneName) { pendingScene = sceneName; LoadPending(); }
+        public static void Start(string sceneName)
+        {
+            pendingScene = sceneName;
+            LoadPending();
+            Send("OnApplicationFocus", true);
+        }
+
+        /// <summary>Sends the app to the background for a frame and back, as a phone does.</summary>
+        public static void Background()
+        {
+            Send("OnApplicationFocus", false);
+            Send("OnApplicationPause", true);
+            Step();
+            Send("OnApplicationPause", false);
+            Send("OnApplicationFocus", true);
+        }
+
+        static void Send(string message, bool value)
+        {
+            foreach (MonoBehaviour m in Behaviours()) Call(m, message, value);
+        }
 
         internal static void RequestLoad(string name) => pendingScene = name;
 
@@ -109,7 +132,7 @@ namespace UnityEngine
             catch (TargetInvocationException ex) { Report(ex.InnerException); }
         }
 
-        internal static void Report(Exception ex)
+        public static void Report(Exception ex)
         {
             Errors.Add(ex);
             Console.Error.WriteLine("Exception: " + ex.GetType().Name + ": " + ex.Message + " " + ex.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
@@ -121,6 +144,7 @@ namespace UnityEngine
         /// <summary>Runs one frame of dt real seconds.</summary>
         public static void Step(float dt = 1f / 60f)
         {
+            sceneLoaded = false;
             Time.BeginFrame(dt);
             Input.BeginFrame();
             RunStarts();
@@ -160,6 +184,7 @@ namespace UnityEngine
             if (pendingScene == null) return;
             string name = pendingScene;
             pendingScene = null;
+            sceneLoaded = true;
             foreach (GameObject g in LiveObjects().Where(g => !g.transform.root.gameObject.persistent)) DestroyNow(g);
             destroyQueue.RemoveAll(d => d.obj.destroyed);
             contacts.Clear();
