@@ -30,6 +30,50 @@ public class CarTests
     }
 
     [Fact]
+    public void EndlessCarDrivesOnByItselfAndSteersWithTheTouchButtons()
+    {
+        Play.Start("Endless");
+        GameObject player = GameManager.Instance.player;
+        HostLoop.Frames(60);
+        Assert.InRange(player.transform.position.z, 1f, 10f);
+        Scenes.Run(player.name + ".LeftButtonPress");
+        HostLoop.Frames(30);
+        Scenes.Run(player.name + ".LeftButtonRelease");
+        Assert.True(player.transform.forward.x < -0.1f);
+        Assert.True(player.transform.position.x < 0f);
+
+        GameManager.Instance.healthPackageCount = 1;
+        player.GetComponent<PlayerCarHealthController>().Damage(100000);
+        HostLoop.Step();
+        Assert.All(player.GetComponentsInChildren<WheelCollider>(), wheel => Assert.Equal(0f, wheel.motorTorque));
+    }
+
+    [Fact]
+    public void EnemyCarDrivesToTheWaypointBrakesInABreakZoneAndSteersAroundABlock()
+    {
+        Play.Start("Endless");
+        HostLoop.Frames(3);
+        GameObject car = Play.Obj("Enemy Car C(Clone)");
+        var ai = car.GetComponent<EnemyCarAiController>();
+        Play.Until(() => car.transform.position.z > 190f);
+        Assert.True(car.transform.position.x < 4f);
+        float speed = car.GetComponent<Rigidbody>().velocity.magnitude;
+        Play.Until(() => ai.isBraking, 120);
+        HostLoop.Frames(30);
+        Assert.True(car.GetComponent<Rigidbody>().velocity.magnitude < speed - 5f);
+        Play.Until(() => !ai.isBraking, 120);
+
+        Transform block = Play.Obj("Road Block").transform;
+        block.position = car.transform.position + car.transform.forward * 3.5f;
+        HostLoop.Frames(10);
+        Assert.True(ai.avoidObstacle);
+        Assert.True(ai.FlWheelCollider.steerAngle > 10f);
+        HostLoop.Frames(30);
+        Assert.True(car.transform.forward.x > 0.01f);
+        Assert.Empty(HostLoop.Errors);
+    }
+
+    [Fact]
     public void EndlessLosesWhenThePlayerStaysOffTheRoad()
     {
         Play.Start("Endless");
@@ -68,6 +112,11 @@ public class CarTests
         Assert.Equal(1, GameManager.Instance.enemyVehicleExplodedCount);
         Assert.Equal(9, GameManager.Instance.remaindedEnemyVehicle);
         Assert.Equal("1", Play.Text("EnemyVehicleExplodedCountText"));
+
+        GameObject other = GameObject.FindGameObjectWithTag("Enemy Vehicle");
+        other.transform.position = enemy.transform.position + new Vector3(0f, 0f, 3f);
+        HostLoop.Frames(2);
+        Assert.True(EZCameraShake.CameraShaker.Instance.Strength > 0f);
         Assert.Empty(HostLoop.Errors);
     }
 

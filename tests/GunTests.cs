@@ -29,15 +29,18 @@ public class GunTests
     }
 
     [Fact]
-    public void LeftJoystickDrivesAndTheDetectorSeesTheRoadAhead()
+    public void LeftJoystickDrivesTheMissionCarAndTheDetectorSeesTheRoadAhead()
     {
+        Play.Start("Level 01");
+        Scenes.Run("Left Joystick.direction:-0.5,1");
+        HostLoop.Frames(60);
+        Transform car = GameManager.Instance.player.transform;
+        Assert.True(car.position.z > 1f);
+        Assert.True(car.forward.x < -0.05f);
+
         Play.Start("Endless");
-        Play.Find<LeftJoystick>().direction = new Vector3(-0.5f, 1f, 0f);
         Play.Obj("WayPoint").transform.position += new Vector3(5f, 0f, 0f);
         HostLoop.Step();
-        var drive = Play.Find<VehicleMobileInput>();
-        Assert.Equal(-0.5f, drive.Horizontal);
-        Assert.Equal(1f, drive.Vertical);
         Assert.Equal("Front", Debug.log.Last());
     }
 

@@ -24,6 +24,13 @@ static class Play
         HostLoop.Step();
     }
 
+    /// <summary>Steps frames until the condition holds, at most max of them.</summary>
+    public static void Until(System.Func<bool> condition, int max = 600)
+    {
+        for (int i = 0; i < max && !condition(); i++) HostLoop.Step();
+        Xunit.Assert.True(condition());
+    }
+
     public static string Scene => HostLoop.activeScene.name;
 
     public static GameObject Obj(string name) => GameObject.Find(name);

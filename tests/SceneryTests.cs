@@ -118,7 +118,7 @@ public class SceneryTests
         Assert.False(Play.Obj("Explosion").GetComponent<SphereCollider>().enabled);
         Assert.NotNull(Play.Find<VehicleTextureController>().vehicleRenderers[0].material.mainTexture);
         var ground = Play.Find<GroundMaterialManager>();
-        Assert.Same(ground.groundMaterials[0], ground.GetGroundMaterial(Play.Obj("Road 0").GetComponent<BoxCollider>().sharedMaterial));
+        Assert.Same(ground.groundMaterials[0], ground.GetGroundMaterial(Play.Obj("Road 0").transform.Find("Road Surface").GetComponent<BoxCollider>().sharedMaterial));
         Assert.Null(ground.GetGroundMaterial(new PhysicMaterial()));
         GameObject box = Play.Obj("Military Box");
         box.GetComponent<MillitaryBoxController>().Detach();

@@ -1,5 +1,6 @@
 // Stand-in for the Unity physics engine: colliders with axis-aligned bounds, rigidbodies that move by
-// their velocity each fixed step (no gravity or solver), and Raycast/OverlapSphere against enabled colliders.
+// their velocity each fixed step (no gravity or solver), plain wheels that drive, brake and steer the
+// body they belong to (no tyre model), and Raycast/OverlapSphere against enabled colliders.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -172,9 +173,35 @@ namespace UnityEngine
             AddForce(dir.normalized * force * (1f - dist / radius), mode);
         }
 
+        /// <summary>The body's grounded wheels push it along their steered forward with motor torque,
+        /// slow it with brake torque and keep it from sliding sideways; steered wheels turn it as a
+        /// bicycle of twice the wheel's distance from the centre would turn.</summary>
+        void Drive(float dt)
+        {
+            var grounded = gameObject.GetComponentsInChildren<WheelCollider>()
+                .Where(w => w.enabled && w.attachedRigidbody == this && w.GetGroundHit(out _)).ToList();
+            if (grounded.Count == 0) return;
+            Vector3 forward = transform.forward, push = Vector3.zero;
+            float speed = Vector3.Dot(velocity, forward), brake = 0f, yaw = 0f;
+            foreach (WheelCollider w in grounded)
+            {
+                float radius = Math.Max(0.05f, w.radius);
+                push += transform.rotation * Quaternion.Euler(0f, w.steerAngle, 0f) * Vector3.forward * (w.motorTorque / radius);
+                brake += w.brakeTorque / radius;
+                float reach = Math.Max(0.5f, 2f * Math.Abs(transform.InverseTransformPoint(w.transform.position).z));
+                yaw += speed * (float)Math.Tan(w.steerAngle * Mathf.Deg2Rad) / reach / grounded.Count;
+            }
+            speed += Vector3.Dot(push, forward) / mass * dt;
+            float slow = brake / mass * dt;
+            speed = Math.Abs(speed) <= slow ? 0f : speed - Math.Sign(speed) * slow;
+            transform.rotation = Quaternion.AngleAxis(yaw * dt * Mathf.Rad2Deg, transform.up) * transform.rotation;
+            velocity = transform.forward * speed + Vector3.up * velocity.y;
+        }
+
         internal void Integrate(float dt)
         {
             if (isKinematic) return;
+            Drive(dt);
             velocity *= Math.Max(0f, 1f - drag * dt);
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
             transform.position += velocity * dt;
