@@ -41,6 +41,7 @@ public class CarTests
         Scenes.Run(player.name + ".LeftButtonRelease");
         Assert.True(player.transform.forward.x < -0.1f);
         Assert.True(player.transform.position.x < 0f);
+        Assert.True(Quaternion.Angle(player.transform.Find("FL Wheel").rotation * Quaternion.Euler(0f, -35f, 0f), player.transform.Find("FL Wheel Mesh").rotation) < 1f);
 
         GameManager.Instance.healthPackageCount = 1;
         player.GetComponent<PlayerCarHealthController>().Damage(100000);
@@ -141,6 +142,9 @@ public class CarTests
     public void MissionLosesAfterDrivingTheWrongWay()
     {
         Play.Start("Level 01");
+        Vector3 marker = Camera.main.WorldToViewportPoint(Play.Obj("Other Player Marker").transform.position);
+        Assert.InRange(marker.x, 0f, 1f);
+        Assert.InRange(marker.y, 0f, 1f);
         GameManager.Instance.player.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
         HostLoop.Step();
         Assert.Equal("Wrong Way", Play.Text("Comment Text Field"));

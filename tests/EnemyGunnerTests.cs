@@ -12,7 +12,8 @@ public class EnemyGunnerTests
         var gunner = Play.Find<EnemyMachineGunnerController>();
         HostLoop.Frames(60);
         Assert.True(GameManager.Instance.currentHealth < GameManager.Instance.eachPackageHealthCount);
-        Assert.Contains(Play.Find<PoolManager>().bulletImpactList, i => i.activeSelf);
+        GameObject impact = Play.Find<PoolManager>().bulletImpactList.First(i => i.activeSelf);
+        Play.Until(() => !impact.activeSelf, 90); // the played effect switches itself off for the next shot
 
         gunner.Health(60);
         gunner.Health(60);

@@ -73,6 +73,11 @@ public class GunTests
         GameManager.Instance.eachPackageBulletCount = 3;
         HostLoop.Frames(3);
         GameManager.Instance.currentBullet = 3;
+        Transform crosshair = Play.Obj("Crosshair").transform;
+        float x = crosshair.localPosition.x;
+        Scenes.Run("Right Joystick.direction:1,0");
+        Scenes.Run("Right Joystick.direction:0,0");
+        Assert.True(crosshair.localPosition.x > x);
         AimAtEnemy();
         Scenes.Run("TPS Gun.ShootButtonDown");
         HostLoop.Frames(60);

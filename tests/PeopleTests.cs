@@ -23,22 +23,27 @@ public class PeopleTests
         GameObject corpse = GameObject.FindGameObjectWithTag("Enemy");
         Assert.StartsWith("Soldier Corpse", corpse.name);
         Assert.True(corpse.GetComponent<DeathStyleManager>().metalHat.enabled);
+        Assert.Same(soldier.GetComponent<EnemyStyleController>().CharBody.material.mainTexture, corpse.GetComponent<DeathStyleManager>().CharBody.material.mainTexture);
         Assert.Equal(soldier.transform.position, corpse.transform.position);
         Assert.Empty(HostLoop.Errors);
     }
 
     [Fact]
-    public void VillagerWalksHisRouteAndLeavesACorpseOnce()
+    public void VillagerWalksIntoTheBlastAndHisCorpseSettlesOnTheGround()
     {
         Play.Start("Level 01");
         GameObject villager = Play.Obj("Villager");
+        Texture look = villager.GetComponent<StyleManager>().CharBody.material.mainTexture;
         Assert.True(villager.GetComponent<Animator>().GetBool("Walk Usual"));
         HostLoop.Frames(60);
         Assert.True(villager.transform.position.z > 4f);
-        villager.GetComponent<NonePlayerAnimationManager>().Death();
-        HostLoop.Step();
-        Assert.False(Play.Obj("Villager"));
-        Assert.Single(Object.FindObjectsOfType(typeof(DeathStyleManager)));
+        Play.Until(() => !Play.Obj("Villager"), 120);
+        var corpse = (DeathStyleManager)Assert.Single(Object.FindObjectsOfType(typeof(DeathStyleManager)));
+        Assert.Same(look, corpse.CharBody.material.mainTexture);
+        HostLoop.Frames(70);
+        Assert.True(corpse.GetComponent<RogdollController>().grounded);
+        Assert.True(corpse.GetComponent<Rigidbody>().isKinematic);
+        Assert.Empty(HostLoop.Errors);
     }
 
     [Fact]

@@ -35,6 +35,7 @@ public class SceneryTests
         Transform box = Play.Obj("Dialog Box").transform;
         Assert.True(Play.Obj("Machine Gunner").GetComponent<Animator>().GetBool("Win"));
         HostLoop.Frames(60 * 18);
+        Assert.True(Play.Obj("Fade To Menu").GetComponent<CanvasGroup>().alpha > 0.5f);
         Assert.Equal(200f, box.localPosition.y, 1);
         HostLoop.Frames(60 * 13);
         Assert.Equal(-200f, box.localPosition.y, 1);
@@ -47,9 +48,7 @@ public class SceneryTests
     {
         Play.Start("Start Scene");
         var title = Play.Find<UIFadeIn>();
-        title.StartFadeIn = true;
         var logo = Play.Find<UIFadeOut>();
-        logo.StartFadeOut = true;
         var hint = Play.Find<TextFader>();
         hint.GetComponent<CanvasGroup>().alpha = 0f;
         hint.StartFadeInOut();
