@@ -164,7 +164,7 @@ public class CarTests
     }
 
     [Fact]
-    public void CrashingIntoAWreckSpendsAPackageAndLoses()
+    public void CrashingIntoAWreckOrARoadBlockSpendsAPackageAndLoses()
     {
         Play.Start("Endless");
         HostLoop.Frames(3);
@@ -175,5 +175,11 @@ public class CarTests
         Assert.Equal(9, GameManager.Instance.healthPackageCount);
         Assert.True(GameManager.Instance.accidentWithEnemy);
         Assert.Equal(7, GameManager.Instance.gameLoseIndex);
+
+        Play.Start("Endless");
+        GameManager.Instance.player.transform.position = Play.Obj("Road Block").transform.position + new Vector3(0f, 0f, -2.5f);
+        HostLoop.Frames(2);
+        Assert.Equal(9, GameManager.Instance.healthPackageCount);
+        Assert.True(GameManager.Instance.accidentWithObstacle);
     }
 }
