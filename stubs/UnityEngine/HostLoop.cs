@@ -40,6 +40,7 @@ namespace UnityEngine
         /// <summary>Loads a registered scene at once, as the engine does at start.</summary>
         public static void Start(string sceneName)
         {
+            fixedAccumulator = 0f;
             pendingScene = sceneName;
             LoadPending();
             Send("OnApplicationFocus", true);
