@@ -1,9 +1,9 @@
 /*
  * Keeps the endless HUD in step with GameManager. Awake registers this instance on GameManager and
- * caches the score, exploded-count and health-box texts and the health slider by object name.
- * Start fills them from current values and sizes the slider to one package's health. UpdateHud
- * refreshes the two counters, and CountUp, run as a coroutine, pops the score text and adds the
- * points.
+ * caches the exploded-count and health-box texts and the health slider by object name. Start
+ * looks up the score text, fills them from current values and sizes the slider to one package's
+ * health. UpdateHud refreshes the two counters, and CountUp, run as a coroutine, pops the score
+ * text and adds the points.
  */
 using DG.Tweening;
 using System.Collections;
@@ -26,13 +26,6 @@ public class EndlessHudController : MonoBehaviour
     {
         GameManager.Instance.endlessHudController = this;
 
-        // The score text is looked up only for the Endless game type, which EndlessGameController
-        // sets in its Awake.
-        if (GameManager.Instance.gameType == "Endless")
-        {
-            scoreText = GameObject.Find("ScoreText").GetComponent<Text>();
-        }
-
 
         enemyVehicleExplodedCountText = GameObject.Find("EnemyVehicleExplodedCountText").GetComponent<Text>();
         healthBoxCountText = GameObject.Find("HealthBoxCountText").GetComponent<Text>();
@@ -41,6 +34,13 @@ public class EndlessHudController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        // The score text is looked up only for the Endless game type, which EndlessGameController
+        // sets in its Awake; every Awake has run before this Start.
+        if (GameManager.Instance.gameType == "Endless")
+        {
+            scoreText = GameObject.Find("ScoreText").GetComponent<Text>();
+        }
+
         scoreText.text = GameManager.Instance.score.ToString();
 
 

@@ -1,9 +1,9 @@
 /*
  * Steers an object toward a target while dodging obstacles, and moves it forward at 10 units per
  * second on every physics step. Two forward rays, offset 3 units to each side and 10 units long,
- * set isThereAnyThing and turn the object. While that flag is set, it stops turning toward the
- * target. Side rays cast from 3 units behind clear the flag again, and the Debug rays show only in
- * the editor view.
+ * set isThereAnyThing and turn the object away from what they hit. While that flag is set, it
+ * stops turning toward the target. Side rays cast from 3 units behind clear the flag again, and
+ * the Debug rays show only in the editor view.
  */
 using UnityEngine;
 
@@ -42,9 +42,9 @@ public class EnemyAI : MonoBehaviour
         if (Physics.Raycast(Right.position + transform.right * 3, transform.forward, range))
         {
             isThereAnyThing = true;
-            // Positive yaw about world up at 15 degrees per second; when both forward rays hit,
-            // the object turns twice as fast.
-            transform.Rotate(Vector3.up * Time.deltaTime * rotationSpeed);
+            // A hit on the right turns left, a hit on the left turns right, each at 15 degrees
+            // per second about world up; when both forward rays hit, the turns cancel.
+            transform.Rotate(Vector3.up * Time.deltaTime * -rotationSpeed);
         }
         if (Physics.Raycast(Left.position - transform.right * 3, transform.forward, range))
         {

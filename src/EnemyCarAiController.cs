@@ -521,8 +521,8 @@ public class EnemyCarAiController : MonoBehaviour
 
     /// <summary>
     /// Waits until a BreakZoon sets isBraking, holds maxBrakeTorque on the front wheels for one
-    /// second, then clears brake torque on all four wheels and resets isBraking. The coroutine ends
-    /// after that single stop.
+    /// second, then clears brake torque on all four wheels and resets isBraking. It then starts
+    /// again, so the next BreakZoon brakes the car too.
     /// </summary>
     IEnumerator Break()
     {
@@ -539,6 +539,7 @@ public class EnemyCarAiController : MonoBehaviour
         BLWheelCollider.brakeTorque = 0;
         BrWheelCollider.brakeTorque = 0;
         isBraking = false;
+        StartCoroutine(Break());
     }
 
     /// <summary>

@@ -1,9 +1,9 @@
 /*
  * Drives a rigidbody character from two movement inputs. On each physics step it steers velocity
  * toward the input direction, updates the animator and resizes the capsule for sitting or
- * standing. Movement acts only while grounded, which OnCollisionStay sets on any contact. The
- * walking, jumping and siting flags are public and are read every FixedUpdate, so other scripts
- * switch states by setting them.
+ * standing. Movement acts only while grounded, which OnCollisionStay sets on any contact of the
+ * last physics step. The walking, jumping and siting flags are public and are read every
+ * FixedUpdate, so other scripts switch states by setting them.
  */
 using UnityEngine;
 
@@ -51,6 +51,8 @@ public class EnemyStateController : MonoBehaviour
     {
         Movement();
         Sit();
+        // Cleared each step; OnCollisionStay sets it again while the body still touches something.
+        grounded = false;
     }
 
     void Movement()

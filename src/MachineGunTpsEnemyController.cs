@@ -105,8 +105,9 @@ public class MachineGunTpsEnemyController : MonoBehaviour {
 		
 
 		// canShoot is set only here and cleared by Shoot, so every shot needs a fresh hit from a
-		// physics step.
-		if (Physics.Raycast (shootRay, out shootHit, rayLength) && shootHit.transform.CompareTag ("Player")) {
+		// physics step. The hit is kept for Shoot; a later miss in the same frame leaves it.
+		if (Physics.Raycast (shootRay, out RaycastHit hit, rayLength) && hit.transform.CompareTag ("Player")) {
+			shootHit = hit;
 			canShoot = true;
 		}
 	}
@@ -135,14 +136,15 @@ public class MachineGunTpsEnemyController : MonoBehaviour {
 		if (playerCarHealthController != null) {
 			playerCarHealthController.Damage (damagePerShot);
 		}
-		// The gun moves back along its forward axis and returns by the same distance after the
-		// delay.
-		gun.transform.position += gun.transform.forward * -recoilDistance;
+		// The gun moves back along its forward axis and returns by the same offset, kept in the
+		// parent's space, after the delay.
+		UnityEngine.Vector3 recoil = gun.transform.localRotation * UnityEngine.Vector3.forward * recoilDistance;
+		gun.transform.localPosition -= recoil;
 		muzzleFlash.SetActive (true);
 		bulletShellParticle.Play ();
 		gunAudioSource.Play ();
 		yield return new WaitForSeconds (delayBetweenShoot);
-		gun.transform.position += gun.transform.forward * recoilDistance;
+		gun.transform.localPosition += recoil;
 
 		muzzleFlash.SetActive (false);
 		bulletShellParticle.Stop ();

@@ -151,9 +151,11 @@ public class MachineGunTpsPlayerController : MonoBehaviour {
 		Debug.DrawRay (crosshair.transform.position, crosshair.transform.forward * rayLength, Color.green);
 
 		UnityEngine.Vector3 point = shootRay.origin + shootRay.direction * rayLength;
-		gun.transform.rotation = Quaternion.LookRotation (point);
+		gun.transform.rotation = Quaternion.LookRotation (point - gun.transform.position);
 
-		if (Physics.Raycast (shootRay, out shootHit, rayLength) && shootHit.collider.CompareTag ("Enemy Vehicle")) {
+		// A hit is kept in shootHit for the Shoot coroutine; a later miss in the same frame leaves it.
+		if (Physics.Raycast (shootRay, out RaycastHit hit, rayLength) && hit.collider.CompareTag ("Enemy Vehicle")) {
+			shootHit = hit;
 			hitObjectTag = "Enemy Vehicle";
 			enemyCarHealthController = shootHit.collider.gameObject.GetComponent <EnemyCarHealthController> ();
 			canShoot = true;
@@ -166,15 +168,17 @@ public class MachineGunTpsPlayerController : MonoBehaviour {
 			shootRay = Camera.main.ScreenPointToRay (new UnityEngine.Vector2 (crosshair.transform.position.x, crosshair.transform.position.y));
 			Debug.DrawRay (crosshair.transform.position, crosshair.transform.forward * rayLength, Color.green);
 
-			if (Physics.Raycast (shootRay, out shootHit, rayLength) && shootHit.collider.gameObject.CompareTag ("Enemy Vehicle")) {
+			if (Physics.Raycast (shootRay, out RaycastHit hit, rayLength) && hit.collider.gameObject.CompareTag ("Enemy Vehicle")) {
+				shootHit = hit;
 				enemyCarHealthController = shootHit.collider.gameObject.GetComponent <EnemyCarHealthController> ();
 				hitObjectTag = "Enemy Vehicle";
 				canShoot = true;
 			}
 
-			// A second cast checks for enemy characters. It changes only the tag, so no impact is
-			// placed, and enemyCarHealthController keeps whatever the last vehicle hit stored.
-			if (Physics.Raycast (shootRay, out shootHit, rayLength) && shootHit.collider.CompareTag ("Enemy Character")) {
+			// A second cast checks for enemy characters. It changes the tag, so no impact is
+			// placed, and clears enemyCarHealthController, so no vehicle takes the shot.
+			if (Physics.Raycast (shootRay, out hit, rayLength) && hit.collider.CompareTag ("Enemy Character")) {
+				enemyCarHealthController = null;
 				hitObjectTag = "Enemy Character";
 				canShoot = true;
 			}
@@ -182,7 +186,8 @@ public class MachineGunTpsPlayerController : MonoBehaviour {
 	}
 
 	IEnumerator Shoot () {
-		while (canShoot == false) {
+		// With the last box spent, no shot is fired.
+		while (canShoot == false || GameManager.Instance.currentBullet <= 0) {
 			yield return null;
 		}
 
@@ -215,20 +220,22 @@ public class MachineGunTpsPlayerController : MonoBehaviour {
 			}
 		}
 
-		// Damage goes to the controller stored by the most recent vehicle hit, which is not
-		// cleared between shots.
+		// Damage goes to the controller stored by the most recent vehicle hit; a character hit
+		// clears it.
 		if (enemyCarHealthController != null) {
 			enemyCarHealthController.Damage (damagePerShoot);
 		}
 
 		// The gun moves back by recoilDistance and forward again after DelayBetweenShoot, which
-		// also sets the fire rate.
-		gun.transform.position += gun.transform.forward * -recoilDistance;
+		// also sets the fire rate. The kick is kept in the parent's space, so turning does not
+		// make the return miss.
+		UnityEngine.Vector3 recoil = gun.transform.localRotation * UnityEngine.Vector3.forward * recoilDistance;
+		gun.transform.localPosition -= recoil;
 		muzzleFlash.SetActive (true);
 		bulletShellParticle.Play ();
 		gunAudioSource.Play ();
 		yield return new WaitForSeconds (DelayBetweenShoot);
-		gun.transform.position += gun.transform.forward * recoilDistance;
+		gun.transform.localPosition += recoil;
 
 		muzzleFlash.SetActive (false);
 		bulletShellParticle.Stop ();

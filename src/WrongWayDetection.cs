@@ -1,7 +1,8 @@
 /*
  * Warns when the player drives away from the waypoint, then ends the game. Until a win or a loss,
  * each frame reads the waypoint's position in the player's local space to set blinkText and the
- * text. Two coroutines wait on that flag: one blinks the text, the other sets the loss.
+ * text. Two coroutines wait on that flag: one blinks the text, the other sets the loss when the
+ * flag still holds 3.5 seconds later.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -71,8 +72,13 @@ public class WrongWayDetection : MonoBehaviour
 
         yield return new WaitForSeconds(3.5f);
 
-        // Reached 3.5 seconds after the warning first appears; blinkText is not read again in
-        // between.
+        // Reached 3.5 seconds after the warning first appears. If the player has turned back, or
+        // the game has ended meanwhile, the wait starts over instead.
+        if (blinkText == false || GameManager.Instance.gameWin || GameManager.Instance.gameLose)
+        {
+            StartCoroutine(GameOver());
+            yield break;
+        }
         GameManager.Instance.gameLose = true;
         GameManager.Instance.gameLoseIndex = 1;
         CommentTextfield.text = "Enemies Escaped!";

@@ -60,6 +60,7 @@ public class CarTests
         Assert.True(car.transform.position.x < 4f);
         float speed = car.GetComponent<Rigidbody>().velocity.magnitude;
         Play.Until(() => ai.isBraking, 120);
+        Vector3 zone = car.transform.position;
         HostLoop.Frames(30);
         Assert.True(car.GetComponent<Rigidbody>().velocity.magnitude < speed - 5f);
         Play.Until(() => !ai.isBraking, 120);
@@ -71,6 +72,13 @@ public class CarTests
         Assert.True(ai.FlWheelCollider.steerAngle > 10f);
         HostLoop.Frames(30);
         Assert.True(car.transform.forward.x > 0.01f);
+
+        // Driving into a break zone again brakes the car again, and it drives on after it.
+        car.transform.position = zone + new Vector3(0f, 0f, 20f);
+        HostLoop.Step();
+        car.transform.position = zone;
+        Play.Until(() => ai.isBraking, 10);
+        Play.Until(() => !ai.isBraking, 120);
         Assert.Empty(HostLoop.Errors);
     }
 
@@ -145,9 +153,17 @@ public class CarTests
         Vector3 marker = Camera.main.WorldToViewportPoint(Play.Obj("Other Player Marker").transform.position);
         Assert.InRange(marker.x, 0f, 1f);
         Assert.InRange(marker.y, 0f, 1f);
-        GameManager.Instance.player.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        Transform car = GameManager.Instance.player.transform;
+        car.rotation = Quaternion.Euler(0f, 180f, 0f);
         HostLoop.Step();
         Assert.Equal("Wrong Way", Play.Text("Comment Text Field"));
+        // Turning back within the grace time clears the warning and the game goes on.
+        HostLoop.Frames(60);
+        car.rotation = Quaternion.identity;
+        HostLoop.Frames(60 * 4);
+        Assert.False(GameManager.Instance.gameLose);
+
+        car.rotation = Quaternion.Euler(0f, 180f, 0f);
         HostLoop.Frames(60 * 4);
         Assert.True(GameManager.Instance.gameLose);
         Assert.Equal(1, GameManager.Instance.gameLoseIndex);

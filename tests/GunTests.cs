@@ -83,6 +83,67 @@ public class GunTests
         HostLoop.Frames(60);
         Assert.Equal(1, GameManager.Instance.bulletPackageCount);
         Assert.Equal("Bullet Box = 1", Play.Text("Bullet Box Count Text"));
+
+        // The last box spent, the gun stops firing.
+        GameObject enemy = AimAtEnemy();
+        HostLoop.Frames(60);
+        var health = enemy.GetComponent<EnemyCarHealthController>();
+        int left = health.currentHealth;
+        AimAtEnemy();
+        HostLoop.Frames(60);
+        Assert.Equal(0, GameManager.Instance.bulletPackageCount);
+        Assert.Equal(0, GameManager.Instance.currentBullet);
+        Assert.Equal(left, health.currentHealth);
         Assert.Empty(HostLoop.Errors);
+    }
+
+    [Fact]
+    public void ThirdPersonGunMarksTheCarItHitAndSparesItWhenAManStandsInFront()
+    {
+        Play.Start("Level 0");
+        HostLoop.Frames(3);
+        var gun = Play.Find<MachineGunTpsPlayerController>();
+        GameObject enemy = AimAtEnemy();
+        var health = enemy.GetComponent<EnemyCarHealthController>();
+        // The car crosses the line of fire within one frame of several physics steps.
+        enemy.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        enemy.GetComponent<Rigidbody>().velocity = new Vector3(300f, 0f, 0f);
+        gun.GetComponent<MachineGunUserInput>().ShootButtonDown();
+        HostLoop.Step(0.05f);
+        GameObject impact = Play.Find<PoolManager>().bulletImpactList.First(i => i.activeSelf);
+        Assert.Same(enemy.transform, impact.transform.parent);
+
+        Play.Start("Level 0");
+        HostLoop.Frames(3);
+        gun = Play.Find<MachineGunTpsPlayerController>();
+        health = AimAtEnemy().GetComponent<EnemyCarHealthController>();
+        gun.GetComponent<MachineGunUserInput>().ShootButtonDown();
+        HostLoop.Frames(5);
+        gun.GetComponent<MachineGunUserInput>().ShootButtonUp();
+        HostLoop.Frames(15);
+        Assert.True(health.currentHealth < 100);
+        AimAtEnemy();
+        Ray ray = Camera.main.ScreenPointToRay(Play.Obj("Crosshair").transform.position);
+        GameObject man = new GameObject("Man") { tag = "Enemy Character" };
+        man.AddComponent<BoxCollider>();
+        man.transform.position = ray.GetPoint(5f);
+        int before = health.currentHealth;
+        gun.GetComponent<MachineGunUserInput>().ShootButtonDown();
+        HostLoop.Frames(30);
+        Assert.Equal(before, health.currentHealth);
+        Assert.Empty(HostLoop.Errors);
+    }
+
+    [Fact]
+    public void ThirdPersonAutoShootTurnsTheGunThroughTheCrosshair()
+    {
+        Play.Start("Level 0");
+        var gun = Play.Find<MachineGunTpsPlayerController>();
+        gun.autoShoot = true;
+        GameManager.Instance.player.transform.position = new Vector3(500f, 0f, 0f);
+        HostLoop.Frames(3);
+        Ray ray = Camera.main.ScreenPointToRay(Play.Obj("Crosshair").transform.position);
+        Vector3 aim = ray.GetPoint(gun.rayLength) - gun.gun.transform.position;
+        Assert.True(Vector3.Angle(aim, gun.gun.transform.forward) < 2f);
     }
 }

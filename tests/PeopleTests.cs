@@ -55,5 +55,34 @@ public class PeopleTests
         float before = Bearing();
         HostLoop.Frames(60);
         Assert.True(Bearing() < before - 10f);
+
+        // A wall caught by the right forward ray alone turns the runner to the left, away from it.
+        runner.rotation = Quaternion.LookRotation(GameManager.Instance.player.transform.position - runner.position);
+        Vector3 right = runner.right;
+        var wall = new GameObject("Wall").AddComponent<BoxCollider>();
+        wall.size = new Vector3(1f, 2f, 6f);
+        wall.transform.rotation = runner.rotation;
+        wall.transform.position = runner.position + right * 3f + runner.forward * 8f;
+        HostLoop.Frames(10);
+        Assert.True(Vector3.Dot(runner.forward, right) < -0.01f);
+    }
+
+    [Fact]
+    public void SoldierSteersOnlyWhileOnTheGround()
+    {
+        Play.Start("Level 01");
+        GameObject soldier = Play.Obj("Enemy Soldier");
+        soldier.transform.position = new Vector3(0f, -1f, 50f);
+        var body = soldier.GetComponent<Rigidbody>();
+        body.velocity = new Vector3(3f, 0f, 0f);
+        HostLoop.Frames(6);
+        Assert.Equal(0f, body.velocity.x, 2);
+
+        // Off the ground it keeps the speed it had.
+        soldier.transform.position = new Vector3(0f, 3f, 50f);
+        HostLoop.Frames(2);
+        body.velocity = new Vector3(3f, 0f, 0f);
+        HostLoop.Frames(5);
+        Assert.Equal(3f, body.velocity.x, 2);
     }
 }
