@@ -126,21 +126,21 @@ public class EndlessAttackController : MonoBehaviour
             maxExplodEnemyToSpawnNewEnemyGroup += stepToSpawnNewEnemyGroup;
         }
 
-        // Slot i takes spawn point i, so the map needs at least maxEnemyOnRoad spawn points.
+        // Slot i takes shuffled spawn point i, so the map needs at least maxEnemyOnRoad spawn points.
         for (int i = 0; i < maxEnemyOnRoad; i++)
         {
 
             if (i == 0)
             {
-                Instantiate(enemyGroups[enemyGroupsIndex].enemyGroup[0], spawnPointList[i].position, spawnPointList[i].rotation);
+                Instantiate(enemyGroups[enemyGroupsIndex].enemyGroup[0], shuffledSpawnPointList[i].position, shuffledSpawnPointList[i].rotation);
             }
             if (i == 1)
             {
-                Instantiate(enemyGroups[enemyGroupsIndex].enemyGroup[1], spawnPointList[i].position, spawnPointList[i].rotation);
+                Instantiate(enemyGroups[enemyGroupsIndex].enemyGroup[1], shuffledSpawnPointList[i].position, shuffledSpawnPointList[i].rotation);
             }
             if (i == 2)
             {
-                Instantiate(enemyGroups[enemyGroupsIndex].enemyGroup[Random.Range(2, enemyGroups[enemyGroupsIndex].enemyGroup.Length)], spawnPointList[i].position, spawnPointList[i].rotation);
+                Instantiate(enemyGroups[enemyGroupsIndex].enemyGroup[Random.Range(2, enemyGroups[enemyGroupsIndex].enemyGroup.Length)], shuffledSpawnPointList[i].position, shuffledSpawnPointList[i].rotation);
             }
 
 

@@ -200,6 +200,7 @@ public class EndlessGameController : MonoBehaviour
 
         // Wrong way is flagged first so GameLoseController can act on it in the same frame.
         WrongWayController();
+        EscapedEnemyController();
         GameLoseController();
 
     }
@@ -258,7 +259,7 @@ public class EndlessGameController : MonoBehaviour
     void EscapedEnemyController()
     {
 
-        if (GameManager.Instance.onRoadEnemies.Count > 0 && GameManager.Instance.onRoadEnemies[0] !=null)
+        if (GameManager.Instance.onRoadEnemies.Count > 0 && GameManager.Instance.onRoadEnemies[0] !=null && GameManager.Instance.onRoadEnemies[0].CompareTag("Enemy Vehicle"))
         {
            if((GameManager.Instance.onRoadEnemies[0].transform.position - player.transform.position).sqrMagnitude > 500000)
             {

@@ -17,7 +17,7 @@ public class MachineGunTargetDetector : MonoBehaviour {
 		SetDirection ();
 	}
 	void SetDirection () {
-		if (GetAngle (target) > 0 && GetAngle (target) < 90) {
+		if (GetAngle (target) >= 0 && GetAngle (target) < 90) {
 
 			print ("Front");
 		}

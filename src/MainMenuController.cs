@@ -125,6 +125,8 @@ public class MainMenuController : MonoBehaviour
             AndroidJavaObject chooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject,
                 "لینک بازی را با دوستانتان به اشتراک بگزارید");
             unityActivity.Call("startActivity", chooser);
+            // The chooser opens after this call returns; its taking focus marks it open.
+            yield return new WaitUntil(() => !isFocus);
         }
 
         yield return new WaitUntil(() => isFocus);

@@ -253,7 +253,7 @@ public class PlayerCarHealthController : MonoBehaviour
         // The local impulse takes x in [-5, 5], y in [8, 10] and z in [0, 10] times
         // explosionForce; for example (2, 9, 4) × 50 gives (100, 450, 200).
         rb.AddRelativeForce(new Vector3(xPos, yPos, zPos) * explosionForce, ForceMode.Impulse);
-        rb.AddRelativeTorque(transform.right * -explosionTorque, ForceMode.Impulse);
+        rb.AddRelativeTorque(Vector3.right * -explosionTorque, ForceMode.Impulse);
 
         // Stops player input from reaching the car.
         vehicleStandardInput.enabled = false;
@@ -273,7 +273,7 @@ public class PlayerCarHealthController : MonoBehaviour
         float yPos = Random.Range(8.0F, 10.0F);
         float zPos = Random.Range(0.0F, 10.0F);
 
-        rb.AddRelativeTorque(transform.right * accidentTorque, ForceMode.Impulse);
+        rb.AddRelativeTorque(Vector3.right * accidentTorque, ForceMode.Impulse);
 
         vehicleStandardInput.enabled = false;
 

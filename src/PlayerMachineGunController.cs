@@ -340,9 +340,9 @@ public class PlayerMachineGunController : MonoBehaviour
         {
             crosshair.SetActive(true);
 
-            // Projects the ray 10000 units out, and the result is passed to LookRotation as a
-            // direction.
-            Vector3 shootDir = shootRay.origin + shootRay.direction * 10000f;
+            // Projects the ray 10000 units out, and the direction from the gun to that point is
+            // passed to LookRotation.
+            Vector3 shootDir = shootRay.origin + shootRay.direction * 10000f - gun.transform.position;
             // Called from FixedUpdate, so the gun turns at up to 100 degrees per second toward
             // that rotation.
             gun.transform.rotation = Quaternion.RotateTowards(gun.transform.rotation, Quaternion.LookRotation(shootDir), Time.deltaTime * 100f);
@@ -404,7 +404,8 @@ public class PlayerMachineGunController : MonoBehaviour
                     enemyCarHealthController.Damage(damagePerShoot);
                     ImpactEffect();
                     StartCoroutine(GunEffect());
-                    StartCoroutine(GunBulletShell());
+                    StopCoroutine("GunBulletShell");
+                    StartCoroutine("GunBulletShell");
                 }
             }
 
@@ -433,7 +434,8 @@ public class PlayerMachineGunController : MonoBehaviour
                     enemyMachineGunnerController.Health(damagePerShoot);
                     ImpactEffect();
                     StartCoroutine(GunEffect());
-                    StartCoroutine(GunBulletShell());
+                    StopCoroutine("GunBulletShell");
+                    StartCoroutine("GunBulletShell");
                 }
             }
 
@@ -509,8 +511,8 @@ public class PlayerMachineGunController : MonoBehaviour
     private IEnumerator GunBulletShell()
     {
         bulletShellParticle.Play();
-        // Shells keep emitting for one second, which can span several shots. Each shot starts
-        // another coroutine that stops the particle a second after its own start.
+        // Shells keep emitting for one second, which can span several shots. Each shot restarts
+        // this coroutine, so the particle stops a second after the last shot.
         yield return new WaitForSeconds(1);
         bulletShellParticle.Stop();
         yield return null;
@@ -523,7 +525,8 @@ public class PlayerMachineGunController : MonoBehaviour
         // delay, the flag, the kick-back, and the muzzle flash last 0.1 seconds.
         playerMachineGunnerController.playerIsShooting = true;
         //Recoil Effect Started
-        gun.transform.position = gun.transform.position + gun.transform.forward * -recoilDistance;
+        Vector3 recoil = gun.transform.localRotation * Vector3.forward * recoilDistance;
+        gun.transform.localPosition -= recoil;
         //Muzzle Flash On
         muzzleFlash.SetActive(true);
         //Bullet AudioPLay    
@@ -532,9 +535,8 @@ public class PlayerMachineGunController : MonoBehaviour
 
         //Recoil Effect Ended
         playerMachineGunnerController.playerIsShooting = false;
-        // Moves the gun forward by the same distance it was pushed back, along its current
-        // forward.
-        gun.transform.position = gun.transform.position + gun.transform.forward * recoilDistance;
+        // Moves the gun forward by the same offset it was pushed back, kept in the parent's space.
+        gun.transform.localPosition += recoil;
         muzzleFlash.SetActive(false);
 
         // All three impact particles stop after every shot, whichever one was played.

@@ -220,10 +220,10 @@ public class PlayerVehicleHMGController : MonoBehaviour {
         // vehicle's rotation.
         if (Vector3.Angle(waypoint.transform.position - vehicle.transform.position, vehicleFwDir) < maxRotationAngle) {
             crosshair.SetActive(true);
-            // A point 10000 units along the ray, with y zeroed, is passed to LookRotation as a
-            // direction, so the turret only yaws; RotateTowards limits the turn to 100 degrees per
-            // second of Time.deltaTime.
-            Vector3 lookAtPoint4 = shootRay.origin + shootRay.direction * 10000;
+            // The direction from the turret to a point 10000 units along the ray, with y zeroed, is
+            // passed to LookRotation, so the turret only yaws; RotateTowards limits the turn to 100
+            // degrees per second of Time.deltaTime.
+            Vector3 lookAtPoint4 = shootRay.origin + shootRay.direction * 10000 - Turret.transform.position;
             lookAtPoint4.y = 0;
             Turret.transform.rotation = Quaternion.RotateTowards(Turret.transform.rotation, Quaternion.LookRotation(lookAtPoint4), Time.deltaTime * 100);
             return;
@@ -242,7 +242,7 @@ public class PlayerVehicleHMGController : MonoBehaviour {
 
             // Zeroing x instead leaves a direction in the y-z plane, so the barrel's local
             // rotation is pitch only, on top of the turret's yaw.
-            Vector3 lookAtPoint4 = shootRay.origin + shootRay.direction * 10000;
+            Vector3 lookAtPoint4 = shootRay.origin + shootRay.direction * 10000 - Barrel.transform.position;
             lookAtPoint4.x = 0;
             Barrel.transform.localRotation = Quaternion.RotateTowards(Barrel.transform.localRotation, Quaternion.LookRotation(lookAtPoint4), Time.deltaTime * 100);
             return;
@@ -381,12 +381,13 @@ public class PlayerVehicleHMGController : MonoBehaviour {
     /// three particle systems and reparents them to the gun.
     /// </summary>
     IEnumerator GunEffect() {
-        Barrel.transform.position += Barrel.transform.forward * -recoilDistance;
+        Vector3 recoil = Barrel.transform.localRotation * Vector3.forward * recoilDistance;
+        Barrel.transform.localPosition -= recoil;
         muzzleFlash.SetActive(true);
         playerGunAudioSource.PlayOneShot(playerShootSound, 1f);
 
         yield return new WaitForSeconds(DelayBetweenShoot / 2);
-        Barrel.transform.position += Barrel.transform.forward * recoilDistance;
+        Barrel.transform.localPosition += recoil;
         muzzleFlash.SetActive(false);
         metalImpactParticle.Stop();
         metalSmockParticle.Stop();
