@@ -104,7 +104,6 @@ public class GunTests
         HostLoop.Frames(3);
         var gun = Play.Find<MachineGunTpsPlayerController>();
         GameObject enemy = AimAtEnemy();
-        var health = enemy.GetComponent<EnemyCarHealthController>();
         // The car crosses the line of fire within one frame of several physics steps.
         enemy.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
         enemy.GetComponent<Rigidbody>().velocity = new Vector3(300f, 0f, 0f);
@@ -116,7 +115,7 @@ public class GunTests
         Play.Start("Level 0");
         HostLoop.Frames(3);
         gun = Play.Find<MachineGunTpsPlayerController>();
-        health = AimAtEnemy().GetComponent<EnemyCarHealthController>();
+        var health = AimAtEnemy().GetComponent<EnemyCarHealthController>();
         gun.GetComponent<MachineGunUserInput>().ShootButtonDown();
         HostLoop.Frames(5);
         gun.GetComponent<MachineGunUserInput>().ShootButtonUp();
