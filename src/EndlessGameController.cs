@@ -263,8 +263,6 @@ public class EndlessGameController : MonoBehaviour
         {
            if((GameManager.Instance.onRoadEnemies[0].transform.position - player.transform.position).sqrMagnitude > 500000)
             {
-                GameObject enemy = GameManager.Instance.onRoadEnemies[0];
-
                 enemyEscaped = true;
             }
         }

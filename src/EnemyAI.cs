@@ -35,27 +35,23 @@ public class EnemyAI : MonoBehaviour
 
         transform.Translate(Vector3.forward * Time.deltaTime * speed);
 
-        Transform Right, Left;
-        Right = transform;
-        Left = transform;
-
-        if (Physics.Raycast(Right.position + transform.right * 3, transform.forward, range))
+        if (Physics.Raycast(transform.position + transform.right * 3, transform.forward, range))
         {
             isThereAnyThing = true;
             // A hit on the right turns left, a hit on the left turns right, each at 15 degrees
             // per second about world up; when both forward rays hit, the turns cancel.
             transform.Rotate(Vector3.up * Time.deltaTime * -rotationSpeed);
         }
-        if (Physics.Raycast(Left.position - transform.right * 3, transform.forward, range))
+        if (Physics.Raycast(transform.position - transform.right * 3, transform.forward, range))
         {
             isThereAnyThing = true;
             transform.Rotate(Vector3.up * Time.deltaTime * rotationSpeed);
         }
         // A hit beside the object on either side clears the flag, so homing resumes on the next
         // step.
-        if (Physics.Raycast(transform.position - transform.forward * 3, transform.right, 10))
+        if (Physics.Raycast(transform.position - transform.forward * 3, transform.right, range))
         { isThereAnyThing = false; }
-        if (Physics.Raycast(transform.position - transform.forward * 3, -transform.right, 10))
+        if (Physics.Raycast(transform.position - transform.forward * 3, -transform.right, range))
         { isThereAnyThing = false; }
 
         Debug.DrawRay(transform.position + transform.right * 3, transform.forward * range, Color.red);
