@@ -71,9 +71,9 @@ public class EnemyHealthController : MonoBehaviour
 
             if (deadPrefab)
             {
-                Transform Dead1 = Instantiate(deadPrefab, transform.position, transform.rotation);
+                Transform corpse = Instantiate(deadPrefab, transform.position, transform.rotation);
 
-                DeathStyleManager DeathStyleManagerScript = Dead1.gameObject.GetComponent<DeathStyleManager>();
+                DeathStyleManager DeathStyleManagerScript = corpse.gameObject.GetComponent<DeathStyleManager>();
 
                 // The corpse's DeathStyleManager turns this name into its tag, so any name other
                 // than Player or Other Player gives an Enemy-tagged corpse.
@@ -91,9 +91,9 @@ public class EnemyHealthController : MonoBehaviour
                 DeathStyleManagerScript.BackPack = enemyStyleController.BackPack;
                 // Runs after the style fields are copied, so the corpse starts in the same pose as
                 // the live rig.
-                CopyTransformsRecurse(transform, Dead1);
+                CopyTransformsRecurse(transform, corpse);
                 // The corpse removes itself 30 seconds after spawning.
-                Destroy(Dead1.gameObject, 30);
+                Destroy(corpse.gameObject, 30);
             }
         }
     }

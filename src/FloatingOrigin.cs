@@ -62,14 +62,14 @@ public class FloatingOrigin : MonoBehaviour
                             parts = new ParticleSystem.Particle[maxParticles];
                         }
 
-                        int num = ps.GetParticles(parts);
+                        int particleCount = ps.GetParticles(parts);
 
-                        for (int i = 0; i < num; i++)
+                        for (int i = 0; i < particleCount; i++)
                         {
                             parts[i].position -= cameraPosition;
                         }
 
-                        ps.SetParticles(parts, num);
+                        ps.SetParticles(parts, particleCount);
 
                         if (isPlaying)
                         {

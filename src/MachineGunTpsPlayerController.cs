@@ -139,8 +139,8 @@ public class MachineGunTpsPlayerController : MonoBehaviour {
 		}
 		vehicleFwDir = vehicle.transform.forward;
 		if (UnityEngine.Vector3.Angle (target.transform.position - vehicle.transform.position, vehicleFwDir) < maxRotationAngle) {
-			UnityEngine.Vector3 target1 = target.transform.position - gun.transform.position;
-			gun.transform.rotation = Quaternion.LookRotation (target1);
+			UnityEngine.Vector3 targetDirection = target.transform.position - gun.transform.position;
+			gun.transform.rotation = Quaternion.LookRotation (targetDirection);
 		}
 	}
 

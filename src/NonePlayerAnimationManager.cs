@@ -195,8 +195,8 @@ public class NonePlayerAnimationManager : MonoBehaviour
         {
             // No DeathName is given, so the corpse's DeathStyleManager tags it Enemy, and this
             // code sets no removal timer for it.
-            Transform Dead1 = Instantiate(deadPrefab, transform.position, transform.rotation);
-            DeathStyleManager DeathStyleManagerScript = Dead1.gameObject.GetComponent<DeathStyleManager>();
+            Transform corpse = Instantiate(deadPrefab, transform.position, transform.rotation);
+            DeathStyleManager DeathStyleManagerScript = corpse.gameObject.GetComponent<DeathStyleManager>();
 
             DeathStyleManagerScript.CharTextureNum = StyleManagerScript.CharTextureNum;
             DeathStyleManagerScript.Amameh = StyleManagerScript.Amameh;
@@ -208,7 +208,7 @@ public class NonePlayerAnimationManager : MonoBehaviour
             DeathStyleManagerScript.RPG = StyleManagerScript.RPG;
             DeathStyleManagerScript.BackPack = StyleManagerScript.BackPack;
 
-            CopyTransformsRecurse(transform, Dead1);
+            CopyTransformsRecurse(transform, corpse);
         }
         // Clearing alive ends the coroutine loop at its next check and makes later trigger and
         // collision callbacks return early.

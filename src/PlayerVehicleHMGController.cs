@@ -223,9 +223,9 @@ public class PlayerVehicleHMGController : MonoBehaviour {
             // The direction from the turret to a point 10000 units along the ray, with y zeroed, is
             // passed to LookRotation, so the turret only yaws; RotateTowards limits the turn to 100
             // degrees per second of Time.deltaTime.
-            Vector3 lookAtPoint4 = shootRay.origin + shootRay.direction * 10000 - Turret.transform.position;
-            lookAtPoint4.y = 0;
-            Turret.transform.rotation = Quaternion.RotateTowards(Turret.transform.rotation, Quaternion.LookRotation(lookAtPoint4), Time.deltaTime * 100);
+            Vector3 lookDirection = shootRay.origin + shootRay.direction * 10000 - Turret.transform.position;
+            lookDirection.y = 0;
+            Turret.transform.rotation = Quaternion.RotateTowards(Turret.transform.rotation, Quaternion.LookRotation(lookDirection), Time.deltaTime * 100);
             return;
         }
         crosshair.SetActive(false);
@@ -242,9 +242,9 @@ public class PlayerVehicleHMGController : MonoBehaviour {
 
             // Zeroing x instead leaves a direction in the y-z plane, so the barrel's local
             // rotation is pitch only, on top of the turret's yaw.
-            Vector3 lookAtPoint4 = shootRay.origin + shootRay.direction * 10000 - Barrel.transform.position;
-            lookAtPoint4.x = 0;
-            Barrel.transform.localRotation = Quaternion.RotateTowards(Barrel.transform.localRotation, Quaternion.LookRotation(lookAtPoint4), Time.deltaTime * 100);
+            Vector3 lookDirection = shootRay.origin + shootRay.direction * 10000 - Barrel.transform.position;
+            lookDirection.x = 0;
+            Barrel.transform.localRotation = Quaternion.RotateTowards(Barrel.transform.localRotation, Quaternion.LookRotation(lookDirection), Time.deltaTime * 100);
             return;
         }
         // Outside the aiming cone the barrel copies the turret's local x and y angles with no
